@@ -381,6 +381,8 @@ namespace XPSDocsPrint
                 inParams.SetPropertyValue("Name", sPrinterName);
                 // Execute the method and obtain the return values.
                 ManagementBaseObject outParams = classInstance.InvokeMethod("AddPrinterConnection", inParams, null);
+                if ((uint)outParams["ReturnValue"] != 0)
+                    return false;
             }
             catch (Exception)
             {

@@ -43,6 +43,7 @@ namespace XPSDocsPrint.Tests
         {
             Assert.True(api.AddPrinter(@"\\printsrv\Hall"));
             Assert.Equal("Win32_Printer\tName=\\\\printsrv\\Hall\tDeviceID=\\\\printsrv\\Hall\tPortName=\\\\printsrv\\Hall\tDriverName=\tShared=False\tDefault=False", Machine().Last());
+            Assert.False(api.AddPrinter(@"\\printsrv\Hall"));
         }
 
         [Fact]
