@@ -278,18 +278,22 @@ namespace XPSDocsPrint
 
                 FileInfo fileInfo = new FileInfo(FilePath);
 
-                System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite);
-                System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
+                using (System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite))
+                {
+                    System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
 
-                DefaultPrinterPrintDialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                    DefaultPrinterPrintDialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                }
             }
-            catch (System.IO.IOException)
+            catch (System.IO.IOException e)
             {
                 Console.WriteLine("The file is being used by some other process.");
+                throw new PrintJobException(e.Message, e);
             }
             catch (Exception e)
             {
                 Console.WriteLine("Exception occured : {0}", e.Message);
+                throw new PrintJobException(e.Message, e);
             }
         }
 
@@ -310,9 +314,11 @@ namespace XPSDocsPrint
                 dialog.PrintQueue = queue;
 
                 FileInfo fileInfo = new FileInfo(FilePath);
-                System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite);
-                System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
-                dialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                using (System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite))
+                {
+                    System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
+                    dialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                }
             }
             catch (System.IO.IOException e)
             {
@@ -335,18 +341,22 @@ namespace XPSDocsPrint
                 dialog.PrintQueue = PrintQ;
 
                 FileInfo fileInfo = new FileInfo(FilePath);
-                System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite);
-                System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
-                
-                dialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                using (System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite))
+                {
+                    System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
+
+                    dialog.PrintDocument(fixedDocSeq.DocumentPaginator, JobName == "" ? fileInfo.Name : JobName);
+                }
             }
-            catch (System.IO.IOException)
+            catch (System.IO.IOException e)
             {
                 Console.WriteLine("The file is being used by some other process.");
+                throw new PrintJobException(e.Message, e);
             }
             catch (Exception e)
             {
                 Console.WriteLine("Exception occured : {0}", e.Message);
+                throw new PrintJobException(e.Message, e);
             }
         }
 
@@ -361,9 +371,11 @@ namespace XPSDocsPrint
             FileInfo fileInfo = new FileInfo(FilePath);
             if (dialog.ShowDialog() == true)
             {
-                System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite);
-                System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
-                dialog.PrintDocument(fixedDocSeq.DocumentPaginator, fileInfo.Name);
+                using (System.Windows.Xps.Packaging.XpsDocument xpsDocument = new System.Windows.Xps.Packaging.XpsDocument(FilePath, FileAccess.ReadWrite))
+                {
+                    System.Windows.Documents.FixedDocumentSequence fixedDocSeq = xpsDocument.GetFixedDocumentSequence();
+                    dialog.PrintDocument(fixedDocSeq.DocumentPaginator, fileInfo.Name);
+                }
             }
         }
 
